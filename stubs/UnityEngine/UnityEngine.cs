@@ -237,7 +237,9 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (!a.Touches(b) || !touching.Add((a, b)) || before.Contains((a, b))) continue;
+                    if (!a.Touches(b)) continue;
+                    touching.Add((a, b));
+                    if (before.Contains((a, b))) continue;
                     Send(a.gameObject, "OnTriggerEnter2D", b);
                     Send(b.gameObject, "OnTriggerEnter2D", a);
                 }
