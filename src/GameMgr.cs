@@ -54,7 +54,7 @@ public class GameMgr : MonoBehaviour
         GameObject playerclone = Instantiate(playerprefab, playerpos.transform);
         playerControl = playerclone.GetComponent<PlayerControl>();
         isgame = true;
-        limittime = 2; ;
+        limittime = 2;
         dataMgr.curscore = 0;
         // Adding zero refreshes all four score labels after the reset.
         AddScore(0);
