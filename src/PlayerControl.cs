@@ -15,7 +15,7 @@ public class PlayerControl : MonoBehaviour
     bool isup;
     float uptime;
     float upspeed = 2.0f;
-    float dowmspeed = 3.5f;
+    float downspeed = 3.5f;
 
     void Start()
     {
@@ -52,7 +52,7 @@ public class PlayerControl : MonoBehaviour
             }
             else if (!isup)
             {
-                transform.Translate(Vector3.down * Time.fixedDeltaTime * dowmspeed);
+                transform.Translate(Vector3.down * Time.fixedDeltaTime * downspeed);
             }
         }
     }
@@ -70,13 +70,13 @@ public class PlayerControl : MonoBehaviour
             canvasMgr.GameOver();
             isgame = false;
             // The short delay lets the game-over screen appear before the player is removed.
-            StartCoroutine(DelayDestory());
+            StartCoroutine(DelayDestroy());
         }
 
 
     }
 
-    IEnumerator DelayDestory()
+    IEnumerator DelayDestroy()
     {
         yield return new WaitForSeconds(0.2f);
         Destroy(transform.gameObject);
