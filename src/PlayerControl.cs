@@ -10,7 +10,7 @@ public class PlayerControl : MonoBehaviour
     CanvasMgr canvasMgr;
     public bool isgame = true;
     public GameObject buttle;
-    float shootspeed = 0.05f;
+    float shoottime = 0.05f;
 
     bool isup;
     float uptime;
@@ -28,11 +28,11 @@ public class PlayerControl : MonoBehaviour
         if (isgame)
         {
             // Fires one bullet every 0.05 seconds, about 20 per second.
-            shootspeed -= Time.fixedDeltaTime;
+            shoottime -= Time.fixedDeltaTime;
 
-            if (shootspeed < 0)
+            if (shoottime < 0)
             {
-                shootspeed = 0.05f;
+                shoottime = 0.05f;
                 GameObject clone = Instantiate(buttle, transform);
                 // Bullets are spawned at the player then moved under its parent so they do not
                 // follow its vertical motion.
